@@ -30,7 +30,6 @@ namespace RPG
   public enum CrashPhase { None, Startup, GamePlay, Sleep };
   #endregion Crash Logs
 
-    public enum ParticleGeneratorType { Point, Null }
 
   public enum EventType
   {

@@ -8,7 +8,7 @@ using Android.Runtime;
 
 namespace ProjectOne.RPG
 {
-    [Preserve(AllMembers = true)]
+    [Android.Runtime.Preserve(AllMembers = true)]
     public class System : IBinarizable
     {
         public System()
