@@ -1,0 +1,9 @@
+namespace Common
+{
+	/// <summary>
+	/// An entry of MapInfosArray, written and read by XmlSerializer.
+	/// </summary>
+	public class MapInfo
+	{
+	}
+}
