@@ -65,8 +65,9 @@ namespace RPG
                 String fileName = Path.Combine(contentPrefix + RootDirectory, Path.GetDirectoryName(assetName), Path.GetFileNameWithoutExtension(assetName) + e);
                 if (FileTools.Content.FileExists(fileName))
                 {
-                    assetName = fileName;
-                    break;
+                    T loose = LoadLooseFile<T>(fileName);
+                    MC.register(loose, fileName);
+                    return loose;
                 }
             }
 
@@ -75,6 +76,22 @@ namespace RPG
             T tex = base.ReadAsset<T>(assetName, this.IgnoreDisposableAsset);
             MC.register(tex, assetName);
             return tex;
+        }
+
+        /// <summary>
+        /// ReadAsset reads only XNB, so a loose file is loaded here as fits its type.
+        /// </summary>
+        private T LoadLooseFile<T>(string fileName)
+        {
+            if (typeof(T) == typeof(Song))
+                return (T)(object)Song.FromUri(fileName, new Uri(MakePathRooted(fileName), UriKind.Relative));
+            using (var stream = FileTools.Content.OpenStreamRead(fileName))
+            {
+                if (typeof(T) == typeof(SoundEffect))
+                    return (T)(object)SoundEffect.FromStream(stream);
+                var graphics = (IGraphicsDeviceService)ServiceProvider.GetService(typeof(IGraphicsDeviceService));
+                return (T)(object)Texture2D.FromStream(graphics.GraphicsDevice, stream);
+            }
         }
 
         public T Load_Binary<T>(string folder, string assetName) where T : IBinarizable, new()
@@ -146,7 +163,7 @@ namespace RPG
             }
         }
 
-        public override Stream OpenStream(string assetName)
+        protected override Stream OpenStream(string assetName)
         {
             String newassetName = assetName;
 
@@ -196,7 +213,7 @@ namespace RPG
             return base.OpenStream(adaptedAssetName);
         }
 
-        public override string MakePathRooted(string originalAssetName)
+        public string MakePathRooted(string originalAssetName)
         {
             // Files in content storage resolve to their real path there.
             if(FileTools.Content.FileExists(originalAssetName))
@@ -204,7 +221,7 @@ namespace RPG
                 return FileTools.Content.getWinPath(originalAssetName);
             }
 
-            return base.MakePathRooted(originalAssetName);
+            return Path.Combine(AppContext.BaseDirectory, RootDirectory, originalAssetName);
         }
 
         private void IgnoreDisposableAsset(IDisposable disposable)
