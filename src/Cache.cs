@@ -639,11 +639,10 @@ namespace RPG
             if (folder.StartsWith("Graphics", StringComparison.OrdinalIgnoreCase))
             {
                 // Texture keys have the hue appended, so the "_0" entry must exist first. After
-                // that, every key starting with the file name is released, which also catches
-                // other files whose names share that prefix.
+                // that, every hue variant of the file is released.
                 if (Dictionaries.TryGetValue(folder.ToLowerInvariant(), out d) && d.TryGetValue(filename + "_0", out r))
                 {
-                    var keys = d.Keys.Where(Key => Key.StartsWith(filename)).ToArray();
+                    var keys = d.Keys.Where(Key => d[Key].filename == filename).ToArray();
                     foreach (var key in keys)
                     {
                         r = d[key];
