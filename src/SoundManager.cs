@@ -140,10 +140,9 @@ namespace RPG {
             if (BGSfading) {
                 if (BGS != null) {
                     BGStime += 16;
-                    // The BGS fade goes from BGSvolume down to 0 and is then multiplied by
-                    // BGSvolume again inside apply_bgs_volume_change, so it drops faster than the
-                    // BGM fade. The ratio is not capped at 1, unlike the BGM and ME fades.
-                    float foo = MathHelper.Lerp(BGSvolume, 0, (float)BGStime * 1f / BGSfadeoff);
+                    // As with the BGM and ME fades, the factor goes from 1 down to 0;
+                    // apply_bgs_volume_change multiplies it by BGSvolume.
+                    float foo = MathHelper.Lerp(1, 0, Math.Min((float)BGStime * 1f / BGSfadeoff, 1));
                     // Snapping to steps of 0.05 means the volume only changes when the fade
                     // crosses a step. For example, 0.437 becomes 0.40.
                     bgs_fade_factor = round(foo, 5f/100);
@@ -431,13 +430,10 @@ namespace RPG {
             if (Preferences.IsMuted || name == null || user_sound_volume == 0) return;
             var sound = Cache.BGS(name);
             if (sound == null) return;
-            // If BGS is already waiting in BGStoSTOP, it must not be disposed here, because update
-            // finishes stopping it.
+            // stop_BGS hands the playing BGS to BGStoSTOP, and update finishes stopping and
+            // disposing it.
             if (BGS != null && BGStoSTOP != BGS) {
                 stop_BGS();
-                if (!BGS.IsDisposed)
-                    BGS.Dispose();
-                BGS = null;
             }
 
             BGS = sound.CreateInstance();
