@@ -147,9 +147,9 @@ namespace RPG {
                     // crosses a step. For example, 0.437 becomes 0.40.
                     bgs_fade_factor = round(foo, 5f/100);
                     apply_bgs_volume_change();
-                    // calc_exp gives a negative value for small inputs, and that value is clamped
-                    // to 0, so the stop happens before the fade factor itself reaches zero.
-                    if (BGS.Volume <= 0) {
+                    // As with the BGM, the stop comes when the rounded factor reaches 0.05, which
+                    // calc_exp already makes near silence.
+                    if (bgs_fade_factor <= 5f/100) {
                         BGS.Stop();
                         BGSfading = false;
                         BGS.Dispose();
