@@ -25,7 +25,7 @@ public static class SystemPaths
 
     static string Folder(string name, string kind, bool create)
     {
-        var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), name, kind);
+        var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), name, kind);
         if (create)
             Directory.CreateDirectory(path);
         return path;
