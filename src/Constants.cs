@@ -148,9 +148,10 @@ namespace RPG
                 EnabledFeatures &= Features.All ^ feature;
             }
             // Save calls this method itself, and the flag stops that from recursing into another
-            // Save.
+            // Save. Save folds the bool fields back, so they take the new flags first.
             if (!saving)
             {
+                update_constants();
                 Save();
             }
         }
