@@ -44,6 +44,7 @@ public class FileManager_StorageFolder : FileManager
 
     public override void DeleteFile(string path)
     {
-        File.Delete(getWinPath(path));
+        if (FileExists(path))
+            File.Delete(getWinPath(path));
     }
 }

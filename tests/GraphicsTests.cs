@@ -19,6 +19,7 @@ public class GraphicsTests
     public void Cache_loads_tints_falls_back_ages_and_releases_textures()
     {
         GameHost.WriteTexture("Graphics/Faces/Hero", 2, 2, Color.Red);
+        GameHost.WriteTexture("Graphics/Characters/_Walker", 2, 2, Color.Red);
         GameHost.WriteTexture("Graphics/Battlers/Slime", 2, 2, Color.Red);
         GameHost.WriteTexture("Graphics/Battlers/Slime2", 2, 2, Color.Red);
         GameHost.WriteTexture("Graphics/Battlers/Scheletro_01", 3, 3, Color.White);
@@ -48,6 +49,12 @@ public class GraphicsTests
             Assert.Same(Cache.TextureMissing, Cache.Face("Nobody"));
             Assert.Equal(Color.Purple, Pixels(Cache.TextureMissing)[0]);
             Assert.Equal(3, Cache.Battler("Ghost", 0).Width);
+            bool isBattler;
+            var walker = Cache.Character("$Walker", out isBattler);
+            Assert.Equal(Color.Red, Pixels(walker)[0]);
+            Assert.Same(walker, Cache.Character("_Walker", out isBattler));
+            Assert.False(isBattler);
+            Assert.Null(Cache.Font("Nothing"));
 
             var window = Cache.System("Window");
             for (int i = 0; i < 3; i++)

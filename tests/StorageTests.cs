@@ -30,7 +30,7 @@ public class StorageTests
         using (var br = FileTools.Saves.OpenStreamBinaryRead("Slot1/game.rvdata"))
             Assert.Equal("saved", br.ReadString());
         FileTools.Saves.DeleteFile("Slot1/game.rvdata");
-        FileTools.Saves.DeleteFile("Slot1/game.rvdata");
+        FileTools.Saves.DeleteFile("Slot2/game.rvdata");
         Assert.False(FileTools.Saves.FileExists("Slot1/game.rvdata"));
         Assert.Throws<FileNotFoundException>(() => FileTools.Saves.OpenStreamBinaryRead("Slot1/game.rvdata"));
     }
