@@ -96,8 +96,10 @@ public class StorageTests
         Preferences.instance.favored_language = 9;
         Assert.Equal("eng", Preferences.active_language_string);
         Preferences.instance.favored_language_autodetect = true;
+        var culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Assert.Equal("ger", Preferences.active_language_string);
+        CultureInfo.CurrentCulture = culture;
         Preferences.IsMuted = false;
         Preferences.Save();
     }
