@@ -168,7 +168,7 @@ namespace RPG
             String newassetName = assetName;
 
             String adaptedAssetName = assetName;
-            // A name with an extension is a path already chosen by Load. Without one, it maps to
+            // A name with an extension is a path in content storage. Without one, it maps to
             // the .xnb file under RootDirectory.
             if (Path.HasExtension(assetName))
             {
