@@ -12,12 +12,8 @@ namespace RPG
         public int animation2_hue;
         public int position = 1;
         public int frame_max = 1;
-        /// <summary>
-        /// Sized to one but left null. binary_write would then throw, as it would on a null
-        /// timings.
-        /// </summary>
-        public Frame[] frames = new Frame[1];
-        public Timing[] timings;
+        public Frame[] frames = new Frame[] { new Frame() };
+        public Timing[] timings = new Timing[0];
 
         public Animation(System.IO.BinaryReader br) { binary_read(br); }
         public void binary_read(System.IO.BinaryReader br)

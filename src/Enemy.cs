@@ -28,14 +28,14 @@ namespace RPG
     public bool nomana, levitate;
     
     public bool has_critical = false;
-    public int[] state_resists;
+    public int[] state_resists = new int[0];
     public bool hiddenHp=false;
     public int priority;
     public int[] shieldIDmods = new int[0];
     
     public DropItem[] drop_items = new DropItem[0];
     public Table element_ranks = new Table(1);
-    public Action[] actions = new Action[1];
+    public Action[] actions = new Action[] { new Action() };
     public string note = "";
     public int weapon = -1;
     public List<string> tags = new List<string>();
@@ -81,8 +81,6 @@ namespace RPG
       this.has_critical = br.ReadBoolean();
 
       this.element_ranks = new Table(br);
-      // state_resists is written through an extension call in binary_write, so it must be non-null
-      // before writing or the write throws.
       this.state_resists = br.ReadArrayInt32();
       int count = br.ReadInt32();
       this.actions = new Action[count];

@@ -96,11 +96,13 @@ public class RecordTests
         var enemy = new Enemy { id = 12, name = "Slime", state_resists = sets.e, actions = new[] { new Enemy.Action { rating = 9 } }, drop_items = new[] { new Enemy.DropItem { item_id = 4 } }, tags = new List<string> { "boss" }, level = 3 };
         RoundTrip(enemy, br => new Enemy(br), Enemy.LoadArray, true);
         AssertSameFields(enemy, enemy.binary_clone());
+        AssertSameFields(new Enemy(), new Enemy().binary_clone());
         RoundTrip(new State { id = 6, parameters = sets.e, element_set = sets.plus, state_set = sets.minus, battle_only = false, particle_id = 8 }, br => new State(br), State.LoadArray, true);
         var page = new Page { span = 1, list = new[] { Command(101, "7", "Hello") } };
         RoundTrip(new Troop { id = 8, members = new[] { new Member { enemy_id = 2, immortal = true } }, pages = new[] { page } }, br => new Troop(br), Troop.LoadArray);
         var timing = new Timing { frame = 2, SE = new SE(Written(new AudioFile("Hit", 80, 120).binary_write)) };
         RoundTrip(new Animation { id = 9, frames = new[] { new Frame { cell_max = 2, cell_data = new Table(2, 8) } }, timings = new[] { timing } }, br => new Animation(br), Animation.LoadArray);
+        RoundTrip(new Animation(), br => new Animation(br));
         RoundTrip(new CommonEvent { id = 10, list = new[] { Command(355, "true", "1.5") } }, br => new CommonEvent(br), CommonEvent.LoadArray);
         RoundTrip(new Area { id = 11, rect = new Rectangle(1, 2, 3, 4), encounter_list = sets.e }, br => new Area(br), Area.LoadArray);
         RoundTrip(new SkillRank(new Queue<string>(new[] { "1", "2", "3", "4", "5", "6", "7", "8", "1;2", "3;-4", "" })), br => new SkillRank(br));
@@ -118,6 +120,9 @@ public class RecordTests
         var system = new ProjectOne.RPG.System { game_title = "Quest", elements = new[] { "", "Fire" }, switches = new[] { "" }, variables = new string[0], sounds = new[] { new AudioFile("Cursor", 90) } };
         system.terms.gold = "G";
         RoundTrip(system, br => new ProjectOne.RPG.System(br));
+        var blank = new ProjectOne.RPG.System(Written(new ProjectOne.RPG.System().binary_write));
+        Assert.Equal(new[] { "", "" }, blank.elements);
+        Assert.Equal(20, blank.sounds.Count(sound => sound.name == "" && sound.volume == 0));
         var account = new AccountData(7) { username = "player", password = "secret" };
         account.displaynameReceived("Player_B001");
         var accountRead = new AccountData(0);

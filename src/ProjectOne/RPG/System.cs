@@ -285,19 +285,19 @@ namespace ProjectOne.RPG
             bw.Write(length);
             for (int i = 0; i < length; i++)
             {
-                bw.Write(elements[i]);
+                bw.Write(elements[i] ?? "");
             }
             length = switches.Length;
             bw.Write(length);
             for (int i = 0; i < length; i++)
             {
-                bw.Write(switches[i]);
+                bw.Write(switches[i] ?? "");
             }
             length = variables.Length;
             bw.Write(length);
             for (int i = 0; i < length; i++)
             {
-                bw.Write(variables[i]);
+                bw.Write(variables[i] ?? "");
             }
 
 
@@ -314,7 +314,8 @@ namespace ProjectOne.RPG
             bw.Write(length);
             for (int i = 0; i < sounds.Length; i++)
             {
-                sounds[i].binary_write(bw);
+                if (sounds[i] == null) AudioFile.WriteEmpty(bw);
+                else sounds[i].binary_write(bw);
             }
 
             bw.Write(test_troop_id);
