@@ -43,8 +43,8 @@ namespace RPG
                             a31 * rhs.X + a32 * rhs.Y + a33 * rhs.Z);
         }
         /// <summary>
-        /// Pixels are packed with b at bits 16-23 and r at bits 0-7. The matrix columns give each
-        /// output channel.
+        /// Pixels are packed with b at bits 16-23 and r at bits 0-7. The matrix rows weigh r, g and
+        /// b, and its columns give the output r, g and b.
         /// </summary>
         internal uint PreMultiply(uint packed_color)
         {
@@ -59,9 +59,9 @@ namespace RPG
             byte r = (byte)(packed_color);
 
             return 
-                clamp((this.a11 * b) + (this.a21 * g) + (this.a31 * r)) << 16 |
-                clamp((this.a12 * b) + (this.a22 * g) + (this.a32 * r)) << 8 | 
-                clamp((this.a13 * b) + (this.a23 * g) + (this.a33 * r))
+                clamp((this.a13 * r) + (this.a23 * g) + (this.a33 * b)) << 16 |
+                clamp((this.a12 * r) + (this.a22 * g) + (this.a32 * b)) << 8 | 
+                clamp((this.a11 * r) + (this.a21 * g) + (this.a31 * b))
                 | clamp(a * 255f) << 24;
 		}
 
@@ -176,8 +176,8 @@ namespace RPG
 
         public static void ModifyHue_Cpu2(int delta, Texture2D immagine, ref RenderTarget2D output)
         {
-            // Rotation is negated, so a positive delta turns the hue the other way.
-            Single rot = MathHelper.ToRadians(-delta);
+            // A positive delta turns red toward green, as in ModifyHue_Cpu.
+            Single rot = MathHelper.ToRadians(delta);
             mat3 mat = M1 + (M2.Multiply((Single)Math.Cos(rot))) + (M3.Multiply((Single)Math.Sin(rot)));
 
             // Reads the whole texture at once. Width * Height uints, e.g. 256x256 is 65536.
@@ -220,8 +220,8 @@ namespace RPG
 
             for (int i = 0; i < HSVmap.Length; i++)
             {
-                // Hue is not wrapped here. HSVtoRGB takes it modulo 6 after dividing by 60, but a
-                // negative hue gives a negative index and falls to default.
+                // Hue is not wrapped here. HSVtoRGB wraps the sector index into 0..5 after dividing
+                // by 60, so a negative hue works too.
                 var hsv = new vec3(HSVmap[i].X + delta, HSVmap[i].Y, HSVmap[i].Z);
                 
                 var cb = HSVtoRGB(hsv);
@@ -234,7 +234,7 @@ namespace RPG
 
         private static Single[] HSVtoRGB(vec3 HSV)
         {
-            int hue_index = (int)Math.Floor(HSV.X / 60) % 6;
+            int hue_index = ((int)Math.Floor(HSV.X / 60) % 6 + 6) % 6;
             Single f = (HSV.X / 60) - (Single)Math.Floor(HSV.X / 60);
             Single p = HSV.Z * (1 - HSV.Y);
             Single q = HSV.Z * (1 - f * HSV.Y);

@@ -105,12 +105,17 @@ public class GraphicsTests
             Assert.Equal(new[] { new Color(200, 40, 40, 255), new Color(0, 0, 0, 0) }, Pixels(ImageTools.ModifyHue(0, source)));
             var shifted = Pixels(ImageTools.ModifyHue(120, source))[0];
             Assert.True(shifted.G > shifted.R + 50 && shifted.G > shifted.B + 50);
+            var blue = new Texture2D(Cache.Device, 1, 1);
+            blue.SetData(new[] { new Color(40, 40, 220) });
+            AssertNear(new[] { new Color(204, 15, 0) }, Pixels(ImageTools.ModifyHue(120, blue)));
 
             var output = new RenderTarget2D(Cache.Device, 2, 1);
             ImageTools.ModifyHue_Cpu(0, source, ref output);
             AssertNear(Pixels(source), Pixels(output));
             ImageTools.ModifyHue_Cpu(120, source, ref output);
             AssertNear(new[] { new Color(40, 200, 40, 255) }, Pixels(output).Take(1));
+            ImageTools.ModifyHue_Cpu(-120, source, ref output);
+            AssertNear(new[] { new Color(40, 40, 200, 255) }, Pixels(output).Take(1));
 
             Assert.Equal(SurfaceFormat.Color, TextureFactory.MakeTexture(Cache.Device, 100, 60, false, SurfaceFormat.Dxt5, "test").Format);
             Assert.Equal(SurfaceFormat.Dxt5, TextureFactory.MakeTexture(Cache.Device, 64, 32, false, SurfaceFormat.Dxt5, "test").Format);
