@@ -14,7 +14,7 @@ namespace RPG
 {
     /// <summary>
     /// Static cache of loaded assets, grouped per kind. Each entry ages through Step or the Clear
-    /// methods and is then dropped.
+    /// methods and is then dropped and disposed.
     /// </summary>
     public static class Cache
     {
@@ -475,6 +475,7 @@ namespace RPG
                 if (r.Counter > scenes_after_release)
                 {
                     d.Remove(k);
+                    r.Dispose();
                 }
             }
         }
@@ -513,6 +514,7 @@ namespace RPG
                 if (r.Counter > 1)
                 {
                     d.Remove(k);
+                    r.Dispose();
                 }
             }
         }

@@ -28,12 +28,11 @@ namespace RPG
             this.resource = resource;
         }
         /// <summary>
-        /// The finalizer disposes too; if Disposable is false, Dispose throws on the finalizer
-        /// thread.
+        /// The finalizer disposes too, unless Disposable is false.
         /// </summary>
         ~Resource()
         {
-            if (!isDisposed)
+            if (!isDisposed && Disposable)
                 Dispose();
         }
         internal void IncreaseCounter()

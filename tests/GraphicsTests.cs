@@ -66,6 +66,7 @@ public class GraphicsTests
             Assert.True(Cache.Faces.ContainsKey("Hero_0"));
             Cache.Step();
             Assert.False(Cache.Faces.ContainsKey("Hero_0"));
+            Assert.True(face.IsDisposed && tinted.IsDisposed && flash.IsDisposed);
             Assert.Same(window, Cache.System("Window"));
             Cache.Face("Hero");
             Cache.Clear();
@@ -84,7 +85,17 @@ public class GraphicsTests
             Assert.True(slime.IsDisposed && tinted.IsDisposed);
             Assert.False(slime2.IsDisposed);
             Assert.Equal(new[] { "Slime2_0" }, Cache.Battlers.Keys);
+
+            DropUndisposableResource();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         });
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    static void DropUndisposableResource()
+    {
+        new Resource("Kept", "Faces", null).Disposable = false;
     }
 
     /// <summary>
