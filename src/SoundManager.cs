@@ -175,6 +175,7 @@ namespace RPG {
                         if (MediaPlayer_Now_Playing == BGM) MediaPlayer_Now_Playing = null;
                         BGMfading = false;
                         BGM = null;
+                        bgm_for_unmute = new BGM(null, 0, 0);
                     }
                 } else {
                     BGMfading = false;
@@ -232,11 +233,12 @@ namespace RPG {
                 }
             }
             // Entries are removed in place. i-- makes sure the element that moves into slot i is
-            // still checked.
+            // still checked. A stopped instance is disposed here, unless it is still the SE or BGS.
             if (instance_strong_list.Count > 0) {
                 for (int i = 0; i < instance_strong_list.Count; i++) {
                     var sei = instance_strong_list[i];
-                    if (sei.IsDisposed) {
+                    if (sei.IsDisposed || (sei.State == SoundState.Stopped && sei != SE && sei != BGS)) {
+                        sei.Dispose();
                         instance_strong_list.RemoveAt(i);
                         i--;
                     }
@@ -495,6 +497,7 @@ namespace RPG {
         }
         public void stop_BGM() {
             ClearLastBGM();
+            bgm_for_unmute = new BGM(null, 0, 0);
             if (BGM == null) return;
             if (MediaPlayer.GameHasControl) {
                 // While an ME is playing, only the pending BGM is dropped, so stopping the BGM
@@ -613,11 +616,14 @@ namespace RPG {
         }
 
         /// <summary>
-        /// The unmute records are not cleared here, so applyUnmuted can restore them.
+        /// The unmute records are kept here, so applyUnmuted can restore them; stop_BGM clears the
+        /// BGM record, so it is put back.
         /// </summary>
         private void applyMuted()
         {
+            var bgm = bgm_for_unmute;
             stop_BGM();
+            bgm_for_unmute = bgm;
             stop_BGS();
         }
 

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
 using RPG;
@@ -39,6 +41,8 @@ public class SoundTests
             se.initialize("Bell", 100, 100);
             se.play();
             sound.play_cursor();
+            var instances = (List<SoundEffectInstance>)typeof(SoundManager).GetField("instance_strong_list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
+            var cursor = instances[instances.Count - 1];
             Assert.True(Cache.SElist.ContainsKey("Bell") && Cache.SElist.ContainsKey("Cursor"));
             var bgm = new BGM("Theme", 100, 100);
             bgm.play();
@@ -64,6 +68,18 @@ public class SoundTests
             Assert.False(sound.BGMfading || sound.BGSfading);
             Assert.Equal(MediaState.Stopped, MediaPlayer.State);
             Assert.Null(PlayingBGS(sound));
+
+            bgm.play();
+            bgm.stop();
+            Preferences.IsMuted = true;
+            sound.update(16);
+            Preferences.IsMuted = false;
+            sound.update(16);
+            Assert.Equal(MediaState.Stopped, MediaPlayer.State);
+
+            SpinWait.SpinUntil(() => cursor.State == SoundState.Stopped, 2000);
+            sound.update(16);
+            Assert.True(cursor.IsDisposed);
         });
     }
 
