@@ -61,9 +61,9 @@ namespace RPG {
         }
         private void apply_bgm_volume_change() {
             // MediaPlayer.Volume is shared by BGM and ME, so this only writes it while the game
-            // controls playback.
+            // controls playback and no ME is playing.
             float f = Math.Min(1, Math.Max(0, calc_exp(BGMvolume * bgm_fade_factor * musicVolume)));
-            if (BGM != null && MediaPlayer.GameHasControl) {
+            if (BGM != null && MediaPlayer.GameHasControl && !(ME != null && MediaPlayer_Now_Playing == ME && MediaPlayer.State == MediaState.Playing)) {
                 if (MediaPlayer.Volume != f)
                     MediaPlayer.Volume = f;
             }
@@ -134,6 +134,8 @@ namespace RPG {
                 else applyUnmuted();
                 apply_bgm_volume_change();
                 apply_bgs_volume_change();
+                apply_me_volume_change();
+                apply_se_volume_change();
                 last_muted = Preferences.IsMuted;
             }
 
@@ -171,7 +173,7 @@ namespace RPG {
                     // The check is against 0.05 rather than 0 because the rounded factor reaches
                     // 0.05 one step before 0, and calc_exp already clamps that to near silence.
                     if (bgm_fade_factor <= 5f/100) {
-                        MediaPlayer.Stop();
+                        if (MediaPlayer_Now_Playing == BGM) MediaPlayer.Stop();
                         if (MediaPlayer_Now_Playing == BGM) MediaPlayer_Now_Playing = null;
                         BGMfading = false;
                         BGM = null;
