@@ -19,6 +19,7 @@ namespace RPG
         {
             Initializing = false;
             Initialized = false;
+            initializing_frames = 0;
             Saves = null;
             ZipSaves = null;
             Content = null;

@@ -134,7 +134,8 @@ namespace RPG
 			int counter = 0;
 			try
 			{
-				while (FileTools.Saves.FileExists(markerPath(phase, counter)))
+				// The phase's marker was made at its counter, so deletion runs up to there.
+				while (counter <= counters[(int)phase])
 				{
 					FileTools.Saves.DeleteFile(markerPath(phase, counter));
 					counter++;
