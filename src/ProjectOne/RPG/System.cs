@@ -70,7 +70,7 @@ namespace ProjectOne.RPG
         public BGM battle_bgm = new BGM();
         public ME battle_end_me = new ME();
         public ME gameover_me = new ME();
-        public global::RPG.AudioFile[] sounds = new global::RPG.AudioFile[20];
+        public AudioFile[] sounds = new AudioFile[20];
         public class TestBattler
         {
             private int actor_id = 1;
@@ -84,7 +84,7 @@ namespace ProjectOne.RPG
         }
         public TestBattler[] test_battlers = new TestBattler[1];
 
-        public global::RPG.ShortTable[] passages;
+        public ShortTable[] passages;
 
         public int test_troop_id = 1;
         public int start_map_id = 1;
