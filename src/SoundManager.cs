@@ -87,8 +87,7 @@ namespace RPG {
         /// value, so every caller clamps the result to 0..1.
         /// </summary>
         private float calc_exp(float x) {
-            float new_x = (float)((Math.Pow(2, ((((x * 100) - 100) / 20))) - .03) * 1.03);
-            return new_x;
+            return (float)((Math.Pow(2, ((((x * 100) - 100) / 20))) - .03) * 1.03);
         }
         private void apply_bgs_volume_change() {
             if (BGS != null) BGS.Volume = Math.Min(1, Math.Max(0, calc_exp(BGSvolume * bgs_fade_factor * user_sound_volume)));
@@ -144,10 +143,10 @@ namespace RPG {
                     BGStime += 16;
                     // As with the BGM and ME fades, the factor goes from 1 down to 0;
                     // apply_bgs_volume_change multiplies it by BGSvolume.
-                    float foo = MathHelper.Lerp(1, 0, Math.Min((float)BGStime * 1f / BGSfadeoff, 1));
+                    float fade_factor_dense = MathHelper.Lerp(1, 0, Math.Min(BGStime / BGSfadeoff, 1));
                     // Snapping to steps of 0.05 means the volume only changes when the fade
                     // crosses a step. For example, 0.437 becomes 0.40.
-                    bgs_fade_factor = round(foo, 5f/100);
+                    bgs_fade_factor = round(fade_factor_dense, 5f/100);
                     apply_bgs_volume_change();
                     // As with the BGM, the stop comes when the rounded factor reaches 0.05, which
                     // calc_exp already makes near silence.
@@ -167,8 +166,8 @@ namespace RPG {
                     BGMtime += 16;
                     // With BGMfadeoff = 1000, each 16 ms step takes about 0.016 off the factor, so
                     // the music stops after about 60 updates.
-                    float foo = MathHelper.Lerp(1, 0, Math.Min((float)BGMtime * 1f / BGMfadeoff,1));
-                    bgm_fade_factor = round(foo, 5f/100);
+                    float fade_factor_dense = MathHelper.Lerp(1, 0, Math.Min(BGMtime / BGMfadeoff, 1));
+                    bgm_fade_factor = round(fade_factor_dense, 5f/100);
                     apply_bgm_volume_change();
                     // The check is against 0.05 rather than 0 because the rounded factor reaches
                     // 0.05 one step before 0, and calc_exp already clamps that to near silence.
@@ -189,8 +188,8 @@ namespace RPG {
                 // so a fade never stops a song that has taken its place.
                 if (ME != null && MediaPlayer_Now_Playing == ME) {
                     MEtime += 16;
-                    float foo = MathHelper.Lerp(1, 0, Math.Min((float)MEtime * 1f / MEfadeoff, 1));
-                    me_fade_factor = round(foo, 5f/100);
+                    float fade_factor_dense = MathHelper.Lerp(1, 0, Math.Min(MEtime / MEfadeoff, 1));
+                    me_fade_factor = round(fade_factor_dense, 5f/100);
                     apply_me_volume_change();
                     if (me_fade_factor <= 0.05) {
                         MediaPlayer.Stop();
@@ -402,7 +401,7 @@ namespace RPG {
             if (song == null) {
                 return;
             }
-            if (MediaPlayer.Queue == null) throw new NullReferenceException("XMediaPlayer.Queue");
+            if (MediaPlayer.Queue == null) throw new NullReferenceException("MediaPlayer.Queue");
             // A BGM that is playing is stopped, but a playing ME is left running. In that case the
             // new BGM is queued through meStoppingBGM.
             if (BGM != null && MediaPlayer.State == MediaState.Playing && MediaPlayer.Queue.ActiveSong != ME) {
