@@ -15,12 +15,12 @@ public static class XnaExtensions
     {
         var packedValue = br.ReadUInt32();
 
-        uint a = (uint)((packedValue << 24) >> 24);
-        uint b = (uint)((packedValue << 16) >> 24);
-        uint g = (uint)((packedValue << 8) >> 24);
-        uint r = (uint)((packedValue) >> 24);
+        uint r = (packedValue << 24) >> 24;
+        uint g = (packedValue << 16) >> 24;
+        uint b = (packedValue << 8) >> 24;
+        uint a = packedValue >> 24;
 
-        return new Microsoft.Xna.Framework.Color((int)a, (int)b, (int)g, (int)r);
+        return new Microsoft.Xna.Framework.Color((int)r, (int)g, (int)b, (int)a);
     }
 
     public static void binary_write(this Microsoft.Xna.Framework.Color col, System.IO.BinaryWriter bw)
@@ -75,10 +75,10 @@ public static class XnaExtensions
     {
         using (var ms = new MemoryStream(512 * 1024))
         {
-            var br = new BinaryWriter(ms);
+            var bw = new BinaryWriter(ms);
 
-            br.Write(t.Width / subsampling);
-            br.Write(t.Height / subsampling);
+            bw.Write(t.Width / subsampling);
+            bw.Write(t.Height / subsampling);
 
             Microsoft.Xna.Framework.Color[] col = new Microsoft.Xna.Framework.Color[t.Width * t.Height];
             t.GetData(col);
@@ -86,10 +86,10 @@ public static class XnaExtensions
             for (int y = 0; y < t.Height / subsampling * subsampling; y+=subsampling)
                 for (int x = 0; x < t.Width / subsampling * subsampling; x+=subsampling)
                 {
-                    br.Write((byte)col[x + y * t.Width].R);
-                    br.Write((byte)col[x + y * t.Width].G);
-                    br.Write((byte)col[x + y * t.Width].B);
-                    br.Write((byte)col[x + y * t.Width].A);
+                    bw.Write(col[x + y * t.Width].R);
+                    bw.Write(col[x + y * t.Width].G);
+                    bw.Write(col[x + y * t.Width].B);
+                    bw.Write(col[x + y * t.Width].A);
                 }
 
             using (var file = fileManager.OpenStreamWrite(name + ".bin"))
