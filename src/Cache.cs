@@ -104,7 +104,7 @@ namespace RPG
                 { Path.Combine("audio", "bgs"), BGSlist },
                 { Path.Combine("audio", "me"), MElist }
             };
-            var eve = Content.Load<Texture2D>("Graphics/eve");
+            Content.Load<Texture2D>("Graphics/eve");
         }
 
         /// <summary>
@@ -358,7 +358,7 @@ namespace RPG
 
 				// A failed load still gives the purple placeholder or the battler fallback from
 				// TryLoadTexture, never a null asset.
-				resource = new Resource(filename, dirname, loadedAsset); ;
+				resource = new Resource(filename, dirname, loadedAsset);
 				resource.hue = hue;
 				resourceDic[resourceKey] = resource;
 			}
@@ -587,8 +587,7 @@ namespace RPG
             if (soundLock) return null;
             try
             {
-                SoundEffect result = Content.Load<SoundEffect>(path);
-                return result;
+                return Content.Load<SoundEffect>(path);
             }
             catch (Exception)
             {
@@ -676,10 +675,10 @@ namespace RPG
             ReloadDictionary(Animations,"Animations");
             ReloadDictionary(Battlers,"Battlers");
             ReloadDictionary(Parallaxes,"Parallaxes");
-            ReloadFDictionary(Fonts,"Font");
+            ReloadFontDictionary(Fonts,"Font");
 
         }
-        static void ReloadFDictionary(Dictionary<string, Resource> Dic, string path)
+        static void ReloadFontDictionary(Dictionary<string, Resource> Dic, string path)
         {
             foreach(var k in Dic.Keys)
             {
