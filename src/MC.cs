@@ -64,20 +64,16 @@ namespace RPG
             if (obj is Texture2D)
             {
                 var texture = (obj as Texture2D);
-                // Width * Height * 32 / 1024, e.g. 256x256 gives 2048. The result is never used in
-                // the code shown.
+                // Width * Height * 32 / 1024, e.g. 256x256 gives 2048. The result is never used.
                 return texture.Width * texture.Height * 32 / 1024;
             } else if (obj is SpriteFont)
             {
-                var sf = (obj as SpriteFont);
                 return 0;
             } else if (obj is SoundEffect)
             {
-                var se = (obj as SoundEffect);
                 return 0;
             } else if (obj is Song)
             {
-                var song = (obj as Song);
                 return 0;
             }
             return 0;
