@@ -22,11 +22,9 @@ namespace RPG
 
         public static string CleanDisplayName(string serverSideDisplayName)
         {
-            var currentDN = serverSideDisplayName;
             // Strips a trailing underscore, one capital letter and any digits. For example,
             // "name_B001" becomes "name" and "hero_X" becomes "hero", but "a_b1" stays unchanged.
-            var DN = System.Text.RegularExpressions.Regex.Replace(serverSideDisplayName, "_[A-Z]\\d*$", "");
-            return DN;
+            return System.Text.RegularExpressions.Regex.Replace(serverSideDisplayName, "_[A-Z]\\d*$", "");
         }
 
         public void Clear()
