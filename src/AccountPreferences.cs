@@ -59,7 +59,7 @@ public class AccountPreferences : IBinarizable
         {
             _touchOpacityX = Math.Max(Math.Min(10, value), 3); //opacity cannot be less than 0.3
             // For example, 7 gives 7*255/10 = 178 after integer division.
-            touchOpacity = (byte)Math.Min((Math.Max(0, (int)((_touchOpacityX * 255) / 10))), 255);
+            touchOpacity = (byte)Math.Min((Math.Max(0, (_touchOpacityX * 255) / 10)), 255);
         }
     }
 
