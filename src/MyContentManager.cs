@@ -73,9 +73,9 @@ namespace RPG
 
             // Skipping disposable tracking means this manager never disposes loaded assets.
             // Callers do, e.g. via MC.
-            T tex = base.ReadAsset<T>(assetName, this.IgnoreDisposableAsset);
-            MC.register(tex, assetName);
-            return tex;
+            T asset = base.ReadAsset<T>(assetName, this.IgnoreDisposableAsset);
+            MC.register(asset, assetName);
+            return asset;
         }
 
         /// <summary>
@@ -185,18 +185,16 @@ namespace RPG
             {
                 try
                 {
-                    String myStr = newassetName;
+                    String relativeName = newassetName;
 
-                    if (myStr.StartsWith(contentPrefix)) 
-                        myStr = myStr.Substring(contentPrefix.Length);
+                    if (relativeName.StartsWith(contentPrefix)) 
+                        relativeName = relativeName.Substring(contentPrefix.Length);
 
                     // The + 1 drops the separator after RootDirectory.
-                    if (myStr.StartsWith(RootDirectory))
-                        myStr = myStr.Substring(RootDirectory.Length + 1);
-                    Stream fileStream = null;
+                    if (relativeName.StartsWith(RootDirectory))
+                        relativeName = relativeName.Substring(RootDirectory.Length + 1);
 
-                    fileStream = base.OpenStream(myStr);
-                    return fileStream;
+                    return base.OpenStream(relativeName);
                 }
                 catch (ContentLoadException)
                 {
