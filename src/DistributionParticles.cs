@@ -144,8 +144,7 @@ namespace RPG
 				return value.ToString();
 			else
 			{
-				DistributionType tttype = type;
-				switch (tttype)
+				switch (type)
 				{
 				case DistributionType.normal:
 					return string.Format("{0}+-{1}", value, delta);
