@@ -206,8 +206,7 @@ namespace RPG
                 for (int i = 0; i < colors.Length; ++i)
                 {
                     var c = colors[i];
-                    var rgb = RGBtoHSV(ref c);
-                    HSVmap[i] = rgb;
+                    HSVmap[i] = RGBtoHSV(ref c);
                 }
                 tex2HSVmap.Add(immagine, HSVmap);
                 tex2emptydata.Add(immagine, colors);
@@ -303,8 +302,7 @@ namespace RPG
               //sometimes as well in slightly alpha'ed colors
                 hue = 0;
             }
-            vec3 vec = new vec3(hue, saturation, value);
-            return vec;
+            return new vec3(hue, saturation, value);
         }
     }
 }
