@@ -156,8 +156,8 @@ namespace RPG
       // exists, otherwise as they are.
       var tag_array = tags.Where(x => !x.StartsWith("auto")).Select(x=> tagdic.ContainsKey(x)?tagdic[x]:x);
 
-      return string.Join(",", descs.Select(xx =>
-      pow_desc_specialeffect[ (int)(Math.Log(xx,2)) + 1 ]
+      return string.Join(",", descs.Select(flag =>
+      pow_desc_specialeffect[ (int)(Math.Log(flag,2)) + 1 ]
       ).Concat(tag_array ));
     }
   }
