@@ -31,7 +31,6 @@ namespace RPG
         {
             if (!disposed)
                 Dispose(true);
-            return;
         }
         protected override void Dispose(bool disposing)
         {
@@ -224,8 +223,6 @@ namespace RPG
 
         private void IgnoreDisposableAsset(IDisposable disposable)
         {
-            
-            return;
         }
 
         internal void ReloadAsset<T>(String path, T asset)
